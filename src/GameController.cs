@@ -64,15 +64,14 @@ public class GameController : MonoBehaviour {
 	IEnumerator BirbSpawner()
 	{
 		yield return new WaitForSeconds(curBirdSpawnTime);
-		// Spawning resumes once curBirds is at most maxBirds, so the count can reach maxBirds + 1.
-		while(curBirds > maxBirds) // Birb cap
+		// Spawning resumes once curBirds is below maxBirds, so the count never passes maxBirds.
+		while(curBirds >= maxBirds) // Birb cap
 		{
 			yield return null;
 		}
-		// The wait is used first and then shrinks by spawnTimeIncrement per bird. It only snaps to
-		// minBirdSpawnTime after dropping below it: with 5, -2 and a minimum of 2, the sequence is
-		// 3, 1, 2.
-		curBirdSpawnTime = (curBirdSpawnTime < minBirdSpawnTime) ? minBirdSpawnTime : curBirdSpawnTime - spawnTimeIncrement;
+		// The wait is used first and then shrinks by spawnTimeIncrement per bird, never below
+		// minBirdSpawnTime: with 5, -2 and a minimum of 2, the sequence is 3, 2, 2.
+		curBirdSpawnTime = (curBirdSpawnTime - spawnTimeIncrement < minBirdSpawnTime) ? minBirdSpawnTime : curBirdSpawnTime - spawnTimeIncrement;
 		// The integer Range excludes its max, so each axis is 70 to 129 units from the origin,
 		// with a random sign.
 		float rndX = UnityEngine.Random.Range(70, 130) * RandomPlusMinus();

@@ -49,8 +49,8 @@ public class InsectScript : MonoBehaviour {
 		if (otherParent.CompareTag("Player"))
 		{
 			GameController.insectsEaten++;
-			// PlayerScript is expected on the touching collider's own object, not on its root.
-			PlayerScript player = other.GetComponent<PlayerScript>();
+			// PlayerScript is read from the root, where the tag was checked.
+			PlayerScript player = otherParent.GetComponent<PlayerScript>();
 			player.EatAnimation();
 			// Each insect adds one to the count and gives 12 stamina. A bird eating it gives
 			// nothing.
