@@ -15,10 +15,11 @@ while (!Host.quit && (line = Console.ReadLine()) != null)
 {
     var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
     int frames = 1;
-    if (words.Count > 0 && int.TryParse(words[^1], out frames))
+    if (words.Count > 0 && int.TryParse(words[^1], out var n))
+    {
+        frames = n;
         words.RemoveAt(words.Count - 1);
-    else
-        frames = 1;
+    }
     var unknown = words.FirstOrDefault(w => !buttons.Contains(w) && w != "click:StartGame" && w != "click:QuitGame"
         && !(w.Split('=') is [var name, var value] && name != "" && float.TryParse(value, out _)));
     if (unknown != null)

@@ -31,8 +31,8 @@ namespace UnityEngine
         {
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var clone = Clone(original, parent, map);
-            foreach (var (from, to) in map)
-                for (var t = from.GetType(); from is Component && !(from is Transform) && t != typeof(Component); t = t.BaseType)
+            foreach (var (from, to) in map.Where(p => p.Key is Component && !(p.Key is Transform)))
+                for (var t = from.GetType(); t != typeof(Component); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         var v = f.GetValue(from);

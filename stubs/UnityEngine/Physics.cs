@@ -105,6 +105,7 @@ namespace UnityEngine
             foreach (var rb in Object.FindObjectsOfType<Rigidbody>())
                 rb.transform.position += rb.velocity * Time.fixedDeltaTime;
             var boxes = Boxes();
+            var bounds = boxes.Select(b => b.bounds).ToArray();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
             for (int i = 0; i < boxes.Length; i++)
                 for (int j = i + 1; j < boxes.Length; j++)
@@ -112,7 +113,7 @@ namespace UnityEngine
                     BoxCollider a = boxes[i], b = boxes[j];
                     int la = a.gameObject.layer, lb = b.gameObject.layer;
                     if (!a.gameObject.activeInHierarchy || !b.gameObject.activeInHierarchy
-                        || ignored.Contains((Math.Min(la, lb), Math.Max(la, lb))) || !Overlap(a.bounds, b.bounds))
+                        || ignored.Contains((Math.Min(la, lb), Math.Max(la, lb))) || !Overlap(bounds[i], bounds[j]))
                         continue;
                     bool enter = now.Add((a, b)) && !overlaps.Contains((a, b));
                     if (a.isTrigger || b.isTrigger)
