@@ -69,6 +69,7 @@ public class BirdAI : MonoBehaviour {
 	float flyTime;
 
 	bool dead;
+	bool flownAway;
 
 	// Use this for initialization
 	void Start () {
@@ -238,9 +239,9 @@ public class BirdAI : MonoBehaviour {
 		}
 
 		pos = Vector3.MoveTowards(pos, newPos, moveSpeed * Time.deltaTime);
-		// Each call covers fixedDeltaTime * flapSpeed of the gap. For example, 0.02 * 5 moves 10%
-		// of the way.
-		rb.MovePosition(Vector3.Lerp(transform.position, new Vector3(pos.x, targetHeight, pos.z), Time.fixedDeltaTime * flapSpeed));
+		// Each call covers deltaTime * flapSpeed of the gap. For example, 0.02 * 5 moves 10% of the
+		// way.
+		rb.MovePosition(Vector3.Lerp(transform.position, new Vector3(pos.x, targetHeight, pos.z), Time.deltaTime * flapSpeed));
 	}
 
 	void OnCollisionEnter(Collision other)
@@ -254,7 +255,11 @@ public class BirdAI : MonoBehaviour {
 			// second hit before Destroy completes.
 			if (player.demonMode && !dead)
 			{
-				GameController.curBirds--;
+				// A bird that has flown away was already taken off curBirds.
+				if (!flownAway)
+				{
+					GameController.curBirds--;
+				}
 				dead = true;
 				player.AdjustStamina(50);
 				GameController.insectsEaten += 5;
@@ -301,8 +306,13 @@ public class BirdAI : MonoBehaviour {
 			if(pushCount >= 3)
 			{
 				curState = BirdState.FlyAway;
-				// This is lowered as soon as the bird leaves, which frees a slot for the spawner.
-				GameController.curBirds--;
+				// This is lowered the first time the bird leaves, which frees a slot for the spawner.
+				// A push while flying away brings it back here, and it is not lowered again.
+				if (!flownAway)
+				{
+					GameController.curBirds--;
+					flownAway = true;
+				}
 			}
 			else
 			{

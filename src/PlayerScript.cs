@@ -32,6 +32,7 @@ public class PlayerScript : MonoBehaviour
     /// </summary>
     float targetHeight;
     bool dashing;
+    bool dashPressed;
     float dashTimer;
     Vector3 oldPos;
     Vector3 vel;
@@ -77,6 +78,9 @@ public class PlayerScript : MonoBehaviour
             GameController.PlaySoundFromArray(curTweetSounds, audioSrc, 0f);
             beakAnim.SetTrigger("Tweet");
         }
+        // Read here, as a frame may have no physics step; the next FixedUpdate uses it.
+        if (Input.GetButtonDown("Dash"))
+        { dashPressed = true; }
         if (Input.GetButtonDown("Flap") && curStamina > 0)
         {
             AdjustStamina(-1);
@@ -140,13 +144,14 @@ public class PlayerScript : MonoBehaviour
         Debug.DrawRay(transform.position, dir * -50, Color.cyan);
         transform.LookAt(lookPos);
 
-        if (Input.GetButtonDown("Dash") && !dashing && curStamina > 0)
+        if (dashPressed && !dashing && curStamina > 0)
         {
             AdjustStamina(-3);
             // Pushes along the direction of recent travel, since dir points backward.
             rb.AddForce(-dir * dashForce, ForceMode.Impulse);
             dashing = true;
         }
+        dashPressed = false;
 
         if (!isGrounded)
         {

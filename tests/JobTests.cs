@@ -47,6 +47,7 @@ public class JobTests
         Assert.Equal(5 * Math.Cos(Math.PI / 4), rb.velocity.x, 3);
         Assert.Equal(0, rb.velocity.z, 3);
         Host.Press("Dash");
+        Host.Run(1, false);
         Host.Run(1);
         Assert.Equal(96, player.curStamina);
         Assert.True(rb.velocity.x > 4);

@@ -22,13 +22,13 @@ public class RuleTests
         Host.Run(5);
         float walk = rb.velocity.z;
         Host.Press("Dash");
-        Host.Run(1);
+        Host.Run(2);
         Assert.Equal(0, player.curStamina);
         Assert.Equal(walk, rb.velocity.z, 4);
 
         player.curStamina = 100;
         Host.Press("Dash");
-        Host.Run(1);
+        Host.Run(2);
         Vector3 dashed = rb.velocity;
         Host.Release();
         Host.axes["Horizontal"] = 1;
@@ -96,23 +96,30 @@ public class RuleTests
         Play.Quiet();
         var player = Play.Player.transform;
         player.position = new Vector3(2, 1.5f, 3);
-        var bird = Play.Bird(new Vector3(30, 1.5f, 30));
+        Vector3 far = new Vector3(30, 1.5f, 30);
+        BirdAI bird = Play.Bird(far), other = Play.Bird(far);
         int birds = GameController.curBirds;
-        for (int push = 1; push <= 3; push++)
+        for (int push = 1; push <= 4; push++)
         {
-            bird.transform.position = new Vector3(30, 1.5f, 30);
+            bird.transform.position = other.transform.position = far;
             Host.Run(1);
-            bird.transform.position = player.position;
+            bird.transform.position = other.transform.position = player.position;
             Host.Run(1);
             Assert.Equal(BirdAI.BirdState.Pushed, bird.curState);
             Assert.Equal(BirdAI.BirdState.RegainComposure, Play.Next(bird));
             Assert.Equal(push < 3 ? BirdAI.BirdState.GoBack : BirdAI.BirdState.FlyAway, Play.Next(bird));
         }
-        Assert.Equal(birds - 1, GameController.curBirds);
+        Assert.Equal(birds - 2, GameController.curBirds);
+        other.transform.position = far;
+        Host.Run(1);
+        Play.Player.DemonMode(true);
+        other.transform.position = player.position;
+        Host.Run(1);
+        Assert.True(other == null);
         for (int i = 0; i < 1000 && bird != null; i++)
             Host.Run(1);
         Assert.True(bird == null);
-        Assert.Equal(birds - 1, GameController.curBirds);
+        Assert.Equal(birds - 2, GameController.curBirds);
     }
 
     [Fact]

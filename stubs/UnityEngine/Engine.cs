@@ -244,20 +244,24 @@ namespace UnityEngine
             scenes[index]();
         }
 
-        public static void Run(int frames = 1)
+        /// <summary>Runs frames; with physics false they have no physics step, as fast frames in Unity may not.</summary>
+        public static void Run(int frames = 1, bool physics = true)
         {
             for (int i = 0; i < frames && !quit; i++)
             {
-                Frame();
+                Frame(physics);
                 down.Clear();
             }
         }
 
-        static void Frame()
+        static void Frame(bool physics)
         {
             Send("Start");
-            Send("FixedUpdate");
-            Physics.Step();
+            if (physics)
+            {
+                Send("FixedUpdate");
+                Physics.Step();
+            }
             Send("Update");
             var due = routines;
             routines = new List<(MonoBehaviour, IEnumerator, float)>();
