@@ -107,14 +107,14 @@ public class PlayerScript : MonoBehaviour
         transform.position = Vector3.Lerp(transform.position, new Vector3(pos.x, targetHeight, pos.z), Time.fixedDeltaTime * flapSpeed);
 
         float horizontal = Input.GetAxis("Horizontal");
-        float vertial = Input.GetAxis("Vertical");
+        float vertical = Input.GetAxis("Vertical");
         if (!dashing)
         {
             Vector3 forward = cam.transform.forward;
             Vector3 right = cam.transform.right;
             forward.y = transform.position.y;
             right.y = transform.position.y;
-            vel = forward * vertial * moveSpeed + right * horizontal * moveSpeed;
+            vel = forward * vertical * moveSpeed + right * horizontal * moveSpeed;
             // Keeps the physics vertical velocity so walking does not cancel it.
             vel.y = rb.velocity.y;
             rb.velocity = vel;
@@ -130,11 +130,11 @@ public class PlayerScript : MonoBehaviour
             }
         }
 
-        anim.SetBool("IsMoving", Mathf.Abs(horizontal) + Mathf.Abs(vertial) > 0);
+        anim.SetBool("IsMoving", Mathf.Abs(horizontal) + Mathf.Abs(vertical) > 0);
 
         pos = transform.position;
         float strength = lookAdjAgressiveness;
-        if (Mathf.Abs(horizontal) < 0.15f && Mathf.Abs(vertial) < 0.15f)
+        if (Mathf.Abs(horizontal) < 0.15f && Mathf.Abs(vertical) < 0.15f)
         { strength = 1 + horizontal; }
         // Points from this step's position back to the last one, so the bird faces its motion in
         // reverse plus pitch.
