@@ -77,7 +77,7 @@ public class GameController : MonoBehaviour {
 		float rndX = UnityEngine.Random.Range(70, 130) * RandomPlusMinus();
 		float rndZ = UnityEngine.Random.Range(70, 130) * RandomPlusMinus();
 		Vector3 spawnPos = new Vector3(rndX, 0, rndZ);
-		GameObject birb = Instantiate(aiBirbPrefab, spawnPos, Quaternion.identity);
+		Instantiate(aiBirbPrefab, spawnPos, Quaternion.identity);
 		curBirds++;
 		// Each run starts the next one, so only one spawner chain is ever running.
 		StartCoroutine(BirbSpawner());
